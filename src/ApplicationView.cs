@@ -4,6 +4,7 @@ using ULocalization;
 
 public class ApplicationView : MonoBehaviour {
 public static bool disableFocusedAD = false;
+	[SerializeField] GameObject _gameCenterButton;
 	void Awake(){
 		Application.targetFrameRate = 40;
 		var language = Application.systemLanguage.ToString();
@@ -27,7 +28,11 @@ public static bool disableFocusedAD = false;
 		iRate.promptAtLaunch = false;
 		iRate.rateUrl = GameController.iOSDownloadUrl;
 		iRate.usesUntilPrompt = 2;
-		Social.Active.localUser.Authenticate (obj => {});
+		// The Game Center button shows once sign-in succeeds.
+		Social.Active.localUser.Authenticate (obj => {
+			if (obj)
+				_gameCenterButton.SetActive (true);
+		});
         ADController.ShowBanner();
     }
 

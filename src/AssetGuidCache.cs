@@ -75,13 +75,14 @@ public class AssetGuidCache : ScriptableObject, ISerializationCallbackReceiver {
     {
         get
         {
-            // On first access the asset is loaded from Resources, and the exception is then thrown
-            // even when that load succeeds.
+            // On first access the asset is loaded from Resources; the exception is thrown only when
+            // that load finds nothing.
             if (_singleton == null)
             {
                 // 初始化的时候一定要再AssetGuidCache被load之前被加载
                 _singleton = Resources.Load<AssetGuidCache>("guidCache");
-                throw new Exception("AssetGuidCache should be loaded first");
+                if (_singleton == null)
+                    throw new Exception("AssetGuidCache should be loaded first");
             }
             return _singleton;
         }

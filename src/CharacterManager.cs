@@ -58,8 +58,7 @@ public class CharacterManager {
 						continue;
 					}
                     if (name == "兵") {
-                        // The counter read here is never incremented, so the four-soldier limit
-                        // does not trigger as written.
+                        // Counts the soldiers; a fifth one throws.
                         var idx = 0;
                         if (!createrMap.ContainsKey("兵")) {
                             createrMap.Add("兵", 0); 
@@ -68,6 +67,7 @@ public class CharacterManager {
                         if (idx == 4) {
                             throw new System.Exception("超过4个兵！");
                         }
+                        createrMap["兵"] = idx + 1;
 						_characters.Add (new Character (save, new Point2 (x, y), new Point2(1,1), "兵"));
 					} else {
                         // Only the first king cell found creates the 2x2 king; its other cells are

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 
 public class GameBox : MonoBehaviour {
@@ -18,18 +19,23 @@ public class GameBox : MonoBehaviour {
 
 
 	/// <summary>
-	/// Whenever a level is passed, the pass mask blocks further play.
+	/// Whenever a level is passed, the pass mask blocks further play and the end page opens over it.
 	/// </summary>
 	void OnLeavePass(){
 		_passMask.SetActive (true);
+		UISceneManager.current.ToPageAdditive ("PageEnd");
 	}
 
 	void OnDisable(){
 		GameController.onLevelPass -= OnLeavePass;
+		// Leaving the replay page gives the player's own game back.
+		if (_replayMode)
+			GameController.ExitReplay ();
 	}
 
     public bool replayMode {
         set { 
+            _replayMode = value;
             _replayModeUI.gameObject.SetActive (value);
             _gameModeUI.gameObject.SetActive (!value);
         }
@@ -88,6 +94,21 @@ public class GameBox : MonoBehaviour {
 
 		// A level already completed opens with the pass mask shown.
 		_passMask.SetActive (GameController.currentSave.record.completed);
+
+		if (replayMode)
+			StartCoroutine (PlayReplay ());
+	}
+
+	/// <summary>
+	/// Once the intro is over, plays the replay's moves one by one, half a second apart.
+	/// </summary>
+	IEnumerator PlayReplay(){
+		yield return new WaitForSeconds (2.5f);
+		var steps = GameController.replay.steps;
+		for (_index = 0; _index < steps.Count; _index++) {
+			FindBlockView (CharacterManager.FindByPosition (steps [_index].from)).Move (steps [_index].dir);
+			yield return new WaitForSeconds (0.5f);
+		}
 	}
 		
 }

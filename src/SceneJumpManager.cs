@@ -162,7 +162,7 @@ public class SceneJumpManager : MonoBehaviour {
         }
 
         //异步加载&切换场景
-        AsyncOperation asyncOp = SceneManager.LoadSceneAsync(toScene);
+        UnityEngine.AsyncOperation asyncOp = SceneManager.LoadSceneAsync(toScene);
         yield return asyncOp;
 
         //压栈，新场景成为当前场景
@@ -231,7 +231,7 @@ public class SceneJumpManager : MonoBehaviour {
 
         //loadScene为异步
         //异步加载&切换场景
-        AsyncOperation asyncOp = SceneManager.LoadSceneAsync(toScene);
+        UnityEngine.AsyncOperation asyncOp = SceneManager.LoadSceneAsync(toScene);
         yield return asyncOp;
 
         ///3. Jumped

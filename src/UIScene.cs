@@ -184,7 +184,7 @@ public class UIScene : MonoBehaviour
         // applied here.
         if(trans != null)
         {
-            trans.onTransition();
+            trans.onTransition.Invoke();
         }else{
             page.Show();
             if (oldPage != null)
@@ -246,7 +246,7 @@ public class UIScene : MonoBehaviour
 
         if(trans != null)
         {
-            trans.onTransition();
+            trans.onTransition.Invoke();
         }else{
             if(newUI != null)
                 newUI.Show();

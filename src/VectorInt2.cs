@@ -1,3 +1,4 @@
+global using Point2 = VectorInt2;
 using UnityEngine;
 
 public struct VectorInt2
