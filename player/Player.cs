@@ -185,11 +185,12 @@ public class Player
             var button = go.GetComponent<Button>();
             var t = go.GetComponent<Text>();
             var input = go.GetComponent<InputField>();
-            if (go.GetComponent<RankItem>() != null && button == null) text += "row: " + LabelOf(go.transform) + "\n";
-            else if (button != null)
+            if (button != null)
                 text += "button: " + LabelOf(button) + (!button.interactable ? " (can't be tapped)" : !Reachable(button) ? " (covered)" : "") + "\n";
+            else if (go.GetComponent<RankItem>() != null) text += "row: " + LabelOf(go.transform) + "\n";
             else if (input != null) text += "input: " + input.text + "\n";
-            else if (t != null && t.text != "" && t.GetComponentInParent<Button>() == null && t.GetComponentInParent<RankItem>() == null) text += "text: " + Regex.Replace(t.text, "<[^>]+>", "").Replace("\n", " ").Trim() + "\n";
+            else if (t != null && t.text != "" && t.GetComponentInParent<Button>() == null && t.GetComponentInParent<RankItem>() == null)
+                text += "text: " + Regex.Replace(t.text, "<[^>]+>", "").Replace("\n", " ").Trim() + "\n";
         }
         return text + Board();
     }

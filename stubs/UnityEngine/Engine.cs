@@ -18,6 +18,7 @@ namespace UnityEngine
         static readonly List<Object> _pendingDestroy = new List<Object>();
         static readonly List<KeyValuePair<float, Action>> _later = new List<KeyValuePair<float, Action>>();
         static readonly Dictionary<string, Action> _scenes = new Dictionary<string, Action>();
+        internal static readonly List<ScriptableObject> _notEnabled = new List<ScriptableObject>();
         static readonly Dictionary<Tuple<Type, string>, MethodInfo> _methods = new Dictionary<Tuple<Type, string>, MethodInfo>();
         internal static readonly Dictionary<string, Object> _assets = new Dictionary<string, Object>();
         internal static readonly HashSet<KeyCode> _keys = new HashSet<KeyCode>();
@@ -52,9 +53,10 @@ namespace UnityEngine
             var before = new HashSet<GameObject>(_roots);
             _deferred++;
             try { build(); } finally { _deferred--; }
-            if (_deferred == 0)
-                foreach (var g in _roots.Where(r => !before.Contains(r)).ToList())
-                    if (!g._asset && g.activeInHierarchy) Activate(g);
+            if (_deferred > 0) return;
+            foreach (var g in _roots.Where(r => !before.Contains(r)).ToList())
+                if (!g._asset && g.activeInHierarchy) Activate(g);
+            EnableBuilt();
         }
 
         /// <summary>Builds a prefab or asset: it gets no messages and is found by Resources.Load(path) alone.</summary>
@@ -66,13 +68,38 @@ namespace UnityEngine
             var go = asset as GameObject ?? (asset as Component)?.gameObject;
             if (go != null) MarkAsset(go);
             _assets[path] = (Object)go ?? asset;
+            EnableBuilt();
             return asset;
+        }
+
+        /// <summary>
+        /// A ScriptableObject made while a scene or an asset is built is enabled once the build is done,
+        /// but an asset: that one when it is first loaded.
+        /// </summary>
+        static void EnableBuilt()
+        {
+            if (_deferred == 0)
+                foreach (var so in _notEnabled.ToList()) if (!_assets.ContainsValue(so)) Enable(so);
+        }
+
+        internal static void Created(ScriptableObject so)
+        {
+            if (_deferred > 0) _notEnabled.Add(so); else Enable(so);
+        }
+
+        internal static void Enable(ScriptableObject so)
+        {
+            _notEnabled.Remove(so);
+            Send(so, "Awake");
+            Send(so, "OnEnable");
         }
 
         /// <summary>Destroys every object and asset, as a new start of the engine does. Time goes on.</summary>
         public static void Reset()
         {
             foreach (var g in _roots.ToArray()) DestroyNow(g);
+            foreach (var a in _assets.Values) a._destroyed = true;
+            _notEnabled.Clear();
             _roots.Clear(); _coroutines.Clear(); _pendingDestroy.Clear(); _later.Clear(); _assets.Clear();
             _touching.Clear(); _keys.Clear(); _pendingScene = null; quitRequested = false; errors.Clear();
         }
@@ -516,7 +543,11 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object
         {
             Object a;
-            if (Engine._assets.TryGetValue(path, out a)) return a as T ?? (a as GameObject)?.GetComponent<T>();
+            if (Engine._assets.TryGetValue(path, out a))
+            {
+                if (a is ScriptableObject && Engine._notEnabled.Contains((ScriptableObject)a)) Engine.Enable((ScriptableObject)a);
+                return a as T ?? (a as GameObject)?.GetComponent<T>();
+            }
             var key = typeof(T).Name + ":" + root + "/" + path;
             if (!_files.TryGetValue(key, out a)) _files[key] = a = LoadFile(typeof(T), path);
             return a as T;

@@ -165,8 +165,7 @@ namespace UnityEngine
         {
             var so = (T)Activator.CreateInstance(typeof(T), true);
             Engine.InitSerialized(so);
-            Engine.Send(so, "Awake");
-            Engine.Send(so, "OnEnable");
+            Engine.Created(so);
             return so;
         }
     }
