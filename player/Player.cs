@@ -130,7 +130,7 @@ public class Player
 
     static void Drag(string[] args)
     {
-        var box = UnityEngine.Object.FindObjectsOfType<GameBox>().LastOrDefault();
+        var box = VisibleBox();
         int x, y;
         var dirs = new[] { "up", "down", "left", "right" };
         int dir = args.Length == 3 ? Array.IndexOf(dirs, args[2].ToLowerInvariant()) : -1;
@@ -145,6 +145,12 @@ public class Player
         es.PointerDown(from);
         foreach (var d in new[] { 30f, 110f, 220f }) es.PointerMove(from + way * d);
         es.PointerUp(from + way * BlockView.BlockSize);
+    }
+
+    /// <summary>The topmost visible board.</summary>
+    static GameBox VisibleBox()
+    {
+        return UnityEngine.Object.FindObjectsOfType<GameBox>().LastOrDefault();
     }
 
     /// <summary>The screen point at the centre of a board's cell.</summary>
@@ -163,7 +169,7 @@ public class Player
 
     static string Board()
     {
-        var box = UnityEngine.Object.FindObjectsOfType<GameBox>().LastOrDefault();
+        var box = VisibleBox();
         if (box == null) return "";
         var grid = new string[4, 5];
         foreach (var v in box.GetComponentsInChildren<BlockView>())

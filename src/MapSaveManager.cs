@@ -47,7 +47,7 @@ public static class MapSaveManager
 
 	public static int ID2Index(int id){
 		for (int i = 0; i < count; i++)
-			if (int.Parse (levels [i] [0].Split (' ') [0]) == id)
+			if (Create (i).id == id)
 				return i;
 		return -1;
 	}

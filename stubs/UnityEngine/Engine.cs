@@ -513,14 +513,12 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
     }
 
     public static class Time
     {
         internal static double _time;
         public static float time { get { return (float)_time; } }
-        public static float realtimeSinceStartup { get { return (float)_time; } }
         public static float deltaTime { get; internal set; }
         public static int frameCount { get; internal set; }
     }
