@@ -12,7 +12,6 @@ public class GamEndView : MonoBehaviour {
     public void Awake () {
         GetComponent<UIPage>().onShow.AddListener(() =>
         {
-            step = GameController.currentStep;
             AudioController.Play("win", 0.5f);
             _shareBoard.Show();
             StartCoroutine(ShowAd());

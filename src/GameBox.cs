@@ -24,6 +24,7 @@ public class GameBox : MonoBehaviour {
 	void OnLeavePass(){
 		_passMask.SetActive (true);
 		UISceneManager.current.ToPageAdditive ("PageEnd");
+		UISceneManager.current.currentPage.GetComponent<GamEndView> ().step = GameController.currentStep;
 	}
 
 	void OnDisable(){
@@ -107,6 +108,7 @@ public class GameBox : MonoBehaviour {
 		var steps = GameController.replay.steps;
 		for (_index = 0; _index < steps.Count; _index++) {
 			FindBlockView (CharacterManager.FindByPosition (steps [_index].from)).Move (steps [_index].dir);
+			GameController.AddStep (steps [_index].from, steps [_index].dir);
 			yield return new WaitForSeconds (0.5f);
 		}
 	}

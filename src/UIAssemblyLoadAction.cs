@@ -9,7 +9,7 @@ public class UIAssemblyLoadAction : BaseAction {
     public BaseAction onCompleteAction;
 
     /// <summary>
-    /// The load is asynchronous, so onCompleteAction runs later, after the assembly is cached.
+    /// onCompleteAction runs once the assembly is cached; at once when it already was.
     /// </summary>
     public override void Play(GameObject target)
     {
@@ -19,5 +19,7 @@ public class UIAssemblyLoadAction : BaseAction {
             if (onCompleteAction != null)
                 onCompleteAction.Play(target);
         };
+        if (!req.keepWaiting)
+            req.InvokeOnCompleted();
     }
 }

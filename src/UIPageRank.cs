@@ -337,8 +337,8 @@ public class UIPageRank : MonoBehaviour
 
 			});
 
-			// Logs the request error on completion, even when it succeeded.
 			req.onCompleted += ()=>{
+				if (!req.success)
 					Debug.LogError(req.error);
 			};
 

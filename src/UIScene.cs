@@ -235,13 +235,13 @@ public class UIScene : MonoBehaviour
 
         var ui = currentPage;
         _pageStack.Pop();
-        var newUI = currentPage;
+        var newUI = currentPageID == null ? null : currentPage;
         var transitionMgr = GetComponent<UIPageTransition>();
 
         UIPageTransition.Transition trans = null;
         if(transitionMgr != null)
         {
-            trans = transitionMgr.FindTransition(ui.name, newUI.name);
+            trans = transitionMgr.FindTransition(ui.name, newUI == null ? string.Empty : newUI.name);
         }
 
         if(trans != null)

@@ -71,6 +71,9 @@ public class FrameworkTests
         s.ToPage("C");
         Assert.True(H.On(s, "A") && H.On(s, "C"));
         Assert.Equal("toB fromA any any any any A>C fromA any", Log);
+        s.Back();
+        s.Back();
+        Assert.True(s.currentPageID == null && !H.On(s, "A"));
         Assert.Empty(Engine.errors);
     }
 
@@ -97,6 +100,8 @@ public class FrameworkTests
         Assert.Equal("D1", s.currentPageID);
         Engine.Frame(0.1f);
         Assert.Equal("D2", s.currentPageID);
+        H.So<UIAssemblyLoadAction>(a => { a.uiassembly = H.Ref("g2"); a.onCompleteAction = H.So<UIPageShowAction>(b => b.toPageName = "D1"); }).Play(null);
+        Assert.Equal("D1", s.currentPageID);
         H.So<UIAssemblyShowAction>(a => a.name = "Pan").Play(null);
         var pan = s.FindUIByName("Pan");
         Assert.True(pan.isActive && pan.transform.parent == s.transform);

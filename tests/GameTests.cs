@@ -132,8 +132,9 @@ public class GameTests
             Assert.Contains("page: PageReplay", replay);
             Assert.Contains("text: 教学关\ntext: Replay from--ann\ntext: Steps:0\ntext: Replay from ann\n", replay);
             Assert.DoesNotContain("button: Replay", replay);
-            Assert.DoesNotContain("[sound]", g.Do("drag 2 2 up"));
-            Assert.Contains(TutorialEnd, g.Do("wait 4", "look"));
+            Assert.Contains("Level passed in 5 steps!", g.Do("tap Back", "look"));
+            Assert.DoesNotContain("[sound]", g.Do("tap Replay", "drag 2 2 up"));
+            Assert.Contains("--ann\ntext: Steps:5\nbutton: Back\n" + TutorialEnd, g.Do("wait 4", "look"));
             Assert.Contains("page: PageEnd", g.Do("key escape"));
             Assert.False(GameController.isReplayMode);
             Assert.Contains(TutorialEnd, g.Do("key escape", "look"));
@@ -156,7 +157,8 @@ public class GameTests
             Assert.Contains("button: 9 p6 16 (can't be tapped)\nbutton: 10 p7 17 (can't be tapped)\nbutton: Previous\nbutton: Next (can't be tapped)", g.Do("tap Next", "look"));
             Assert.Contains("button: 1 bob 5", g.Do("tap Previous", "look"));
             Assert.Contains("text: Replay from--bob", g.Do("tap 1", "look"));
-            Assert.Contains(TutorialEnd, g.Do("wait 4", "look"));
+            Assert.Contains("--bob\ntext: Steps:5\nbutton: Back\n" + TutorialEnd, g.Do("wait 4", "look"));
+            Assert.Empty(Engine.errors);
         }
         File.Delete(boards);
     }
