@@ -79,7 +79,7 @@ public class GameBox : MonoBehaviour {
             
             view.transform.SetParent (_panel, false);
 			view.Bind(character);
-            view.SetAvatarID(CharacterManager.Name2Index(character.id), 0);
+            view.SetAvatarID(CharacterManager.Name2Index(character.id), soldierIDCreator);
             if (character.id == "兵")
                 soldierIDCreator++;
             _dict.Add(character, view);

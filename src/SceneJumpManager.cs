@@ -201,8 +201,10 @@ public class SceneJumpManager : MonoBehaviour {
         ///1. preLeave
         /// PreLeave:从当前场景退出
         /// 这个时候弹栈，然后栈顶就是接下来要加载的从场景
+        // With fewer than two scenes on the stack there is nowhere to go back to.
+        if (_sceneStack.Count < 2)
+            yield break;
         string fromScene = _sceneStack.Pop();
-        // With only one scene on the stack, toScene is null here.
         string toScene = current;
         SceneConfig fromConfig = GetConfig(fromScene);
         SceneConfig toConfig = GetConfig(toScene);
@@ -216,7 +218,11 @@ public class SceneJumpManager : MonoBehaviour {
             yield return op;
 
         if (op.IsCanceled)
+        {
+            // A canceled back stays in the current scene, so it goes back on the stack.
+            _sceneStack.Push(fromScene);
             yield break;
+        }
 
 
         //2. preJump
@@ -227,7 +233,10 @@ public class SceneJumpManager : MonoBehaviour {
             yield return op;
 
         if (op.IsCanceled)
+        {
+            _sceneStack.Push(fromScene);
             yield break;
+        }
 
         //loadScene为异步
         //异步加载&切换场景

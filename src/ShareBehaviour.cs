@@ -90,7 +90,9 @@ public class ShareBehaviour : MonoBehaviour
 
 
 		// Weibo and WeChat are only offered when the device language is Chinese.
-		if (Application.systemLanguage == SystemLanguage.Chinese)
+		if (Application.systemLanguage == SystemLanguage.Chinese ||
+		    Application.systemLanguage == SystemLanguage.ChineseSimplified ||
+		    Application.systemLanguage == SystemLanguage.ChineseTraditional)
 		{
 			shareSDK.ShowPlatformList(new PlatformType[]{
 				PlatformType.SinaWeibo,
@@ -125,6 +127,7 @@ public class ShareBehaviour : MonoBehaviour
 		tex.Apply ();
 
 		byte[] bytes = tex.EncodeToJPG ();
+		Destroy (tex);
 		File.WriteAllBytes (persistentPath + "/screenshot.png", bytes);
 	}
 
@@ -141,7 +144,9 @@ public class ShareBehaviour : MonoBehaviour
 		content.SetShareContentCustomize(PlatformType.WeChat, CreateLevelContent (PlatformType.WeChat, step, levelName, passed, true));
 		content.SetShareContentCustomize(PlatformType.WeChatMoments, CreateLevelContent(PlatformType.WeChatMoments,step, levelName, passed, true));
 
-		if (Application.systemLanguage == SystemLanguage.Chinese)
+		if (Application.systemLanguage == SystemLanguage.Chinese ||
+		    Application.systemLanguage == SystemLanguage.ChineseSimplified ||
+		    Application.systemLanguage == SystemLanguage.ChineseTraditional)
 		{
 			shareSDK.ShowPlatformList(new PlatformType[]{
 				PlatformType.SinaWeibo,
@@ -279,8 +284,8 @@ public class ShareBehaviour : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Hides the end page so it is not in the captured image, then waits a fixed second for the
-	/// asynchronous capture to be written.
+	/// Hides the end page so it is not in the captured image, and shows it again after a fixed
+	/// second, once the asynchronous capture, taken at the end of the frame, is written.
 	/// </summary>
 	IEnumerator _ShareImage(PlatformType plat, int step, string levelName)
 	{
@@ -298,11 +303,11 @@ public class ShareBehaviour : MonoBehaviour
 		// The bare file name is resolved under the persistent data path on device, which matches
 		// screenShotPath.
 		Application.CaptureScreenshot (saveScreenshotPath);
-		endPage.SetActive (true);
 
 		LoadingView.Show ();
 		yield return new WaitForSeconds (1f);
 		LoadingView.Hide ();
+		endPage.SetActive (true);
 
 		ShareContent content = CreateLevelContent (plat, step, levelName, true, false);
 

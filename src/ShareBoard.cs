@@ -13,7 +13,9 @@ public class ShareBoard : MonoBehaviour
 
 	void Start()
 	{
-		var isChinese = Application.systemLanguage == SystemLanguage.Chinese;
+		var isChinese = Application.systemLanguage == SystemLanguage.Chinese ||
+		    Application.systemLanguage == SystemLanguage.ChineseSimplified ||
+		    Application.systemLanguage == SystemLanguage.ChineseTraditional;
 
 		foreach (var b in chineseVersion)
 		{

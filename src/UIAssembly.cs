@@ -12,6 +12,7 @@ public class UIAssembly : MonoBehaviour
     public UnityEvent onShow;
     public UnityEvent onHide;
     private bool _isActive;
+    private Coroutine _showing;
 
     /// <summary>
     /// An assembly not shown by the time Start runs begins hidden.
@@ -39,9 +40,11 @@ public class UIAssembly : MonoBehaviour
 
         //中断之前的调用
         StopAllCoroutines();
+        if (_showing != null)
+            UIAssemblyCache.Instance.StopCoroutine(_showing);
         // Runs on the cache host, which is not destroyed on load, so the show continues while this
         // object is inactive.
-        UIAssemblyCache.Instance.StartCoroutine(_Show(delay));
+        _showing = UIAssemblyCache.Instance.StartCoroutine(_Show(delay));
     }
 
     private IEnumerator _Show(float delay)
@@ -74,6 +77,8 @@ public class UIAssembly : MonoBehaviour
 
     public virtual void Hide()
     {
+        if (_showing != null)
+            UIAssemblyCache.Instance.StopCoroutine(_showing);
         if (!_isActive)
             return;
 

@@ -157,6 +157,12 @@ public class UIAssemblyCache : MonoBehaviour {
         });
         yield return req;
 
+        //加载环节出了问题导致UI为空
+        if (ui == null)
+        {
+            onDone();
+            yield break;
+        }
 
         // Naming and attaching happen only on a fresh load, never on a cache hit.
         ui.name = Path.GetFileNameWithoutExtension(path);

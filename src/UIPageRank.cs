@@ -317,13 +317,13 @@ public class UIPageRank : MonoBehaviour
 					return;
 				}
 
-				// Ignores the result if the page closed meanwhile. The loading view then stays up.
+				LoadingView.Hide();
+
+				// Ignores the result if the page closed meanwhile.
 				if (!gameObject.activeInHierarchy)
 				{
 					return;
 				}
-
-				LoadingView.Hide();
 
 				var record = new GameRecord();
 				record.Decode(replayStr);

@@ -271,7 +271,7 @@ public class UIScene : MonoBehaviour
             _uiassemblys.Add(ui.name, ui);
             if (onUIAttached != null)
             {
-                onUIAttached(this.name, ui);
+                onUIAttached(ui.name, ui);
             }
         }
     }

@@ -77,12 +77,12 @@ public class FrameworkTests
         Assert.Empty(Engine.errors);
     }
 
-    // F2: pages and assemblies found through collection and guid cache, loaded by Load and LoadAsync, shown with delay, held, canceled
+    // F2: pages and assemblies found through collection and guid cache, loaded by Load and LoadAsync (or not found), shown with delay, held, canceled
     [Fact]
     public void DynamicUI()
     {
         Engine.Reset();
-        Engine.Asset("guidCache", () => H.So<AssetGuidCache>(g => { g.Add("g1", "P/D1.prefab"); g.Add("g2", "P/D2.prefab"); }));
+        Engine.Asset("guidCache", () => H.So<AssetGuidCache>(g => { g.Add("g1", "P/D1.prefab"); g.Add("g2", "P/D2.prefab"); g.Add("g3", "P/D3.prefab"); }));
         foreach (var n in new[] { "D1", "D2" }) Engine.Asset("P/" + n, () => H.Page(n, null));
         Engine.Asset("Pan", () => M.Panel("Pan", null).gameObject.AddComponent<UIAssembly>());
         UIAssemblyCache.loader = p => UnityEngine.Object.Instantiate(Resources.Load<UIAssembly>(Path.ChangeExtension(p, null)));
@@ -102,6 +102,10 @@ public class FrameworkTests
         Assert.Equal("D2", s.currentPageID);
         H.So<UIAssemblyLoadAction>(a => { a.uiassembly = H.Ref("g2"); a.onCompleteAction = H.So<UIPageShowAction>(b => b.toPageName = "D1"); }).Play(null);
         Assert.Equal("D1", s.currentPageID);
+        UIAssemblyCache.loaderAsync = (p, done) => Engine.Later(() => done(null));
+        H.So<UIAssemblyLoadAction>(a => { a.uiassembly = H.Ref("g3"); a.onCompleteAction = H.So<UIPageShowAction>(b => b.toPageName = "D2"); }).Play(null);
+        Engine.Frame(0.1f);
+        Assert.Equal("D2", s.currentPageID);
         H.So<UIAssemblyShowAction>(a => a.name = "Pan").Play(null);
         var pan = s.FindUIByName("Pan");
         Assert.True(pan.isActive && pan.transform.parent == s.transform);
@@ -126,7 +130,7 @@ public class FrameworkTests
         Assert.False(pan.gameObject.activeSelf);
     }
 
-    // F3: jump and back run the hooks in order around the load; a hook holds or cancels; the stack follows
+    // F3: jump and back run the hooks in order around the load; a hook holds or cancels; the stack follows; back from the first scene stays
     [Fact]
     public void SceneJumps()
     {
@@ -156,10 +160,23 @@ public class FrameworkTests
         H.Run(0.3f);
         Assert.Equal("PreJumpB loadB JumpedB LeaveA", Log);
         Assert.Equal("B", SceneJumpManager.current);
-        H.So<SceneBackAction>().Play(null);
+        var back = H.So<SceneBackAction>();
+        back.Play(null);
         H.Run(0.3f);
         Assert.Equal("PreLeaveB PreJumpA loadA JumpedA LeaveB", Log);
         Assert.Equal("A", SceneJumpManager.current);
+        back.Play(null);
+        H.Run(0.3f);
+        Assert.Equal("", Log);
+        Assert.Equal("A", SceneJumpManager.current);
+        jump.Play(null);
+        H.Run(0.3f);
+        Assert.Equal("PreLeaveA PreJumpB loadB JumpedB LeaveA", Log);
+        hook = o => o.Cancel();
+        back.Play(null);
+        H.Run(0.3f);
+        Assert.Equal("PreLeaveB", Log);
+        Assert.Equal("B", SceneJumpManager.current);
     }
 
     // F4: Select and SelectDefault play a way (action, then onStartPlay); the listener renames, holds or cancels

@@ -196,6 +196,12 @@ public class GameTests
             Assert.Contains("[share] list Facebook: imagePath=", g.Do("key escape", "tap Restart", "tap Share"));
             Assert.Contains("text=I am stuck on 教学关. Can you help me?==>", g.Do("tap Share"));
         }
+        using (var g = Won(language: SystemLanguage.ChineseSimplified))
+        {
+            Assert.Contains("button: Sina\nbutton: Wechat\nbutton: WechatMoment\nbutton: Share\n", g.Do("tap Share", "look"));
+            Assert.Contains("[share] list SinaWeibo", g.Do("key escape", "tap Share"));
+            Assert.Contains("[share] list SinaWeibo", g.Do("key escape", "key escape", "tap Invite friends"));
+        }
     }
 
     [Fact]

@@ -157,6 +157,7 @@ namespace UnityEngine
         internal bool _awoken, _enabledSent, _started;
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
         public void StopAllCoroutines() { Engine.StopCoroutines(this); }
+        public void StopCoroutine(Coroutine routine) { routine.done = true; }
     }
 
     public class ScriptableObject : Object
