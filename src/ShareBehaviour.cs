@@ -90,9 +90,7 @@ public class ShareBehaviour : MonoBehaviour
 
 
 		// Weibo and WeChat are only offered when the device language is Chinese.
-		if (Application.systemLanguage == SystemLanguage.Chinese ||
-		    Application.systemLanguage == SystemLanguage.ChineseSimplified ||
-		    Application.systemLanguage == SystemLanguage.ChineseTraditional)
+		if (isChinese)
 		{
 			shareSDK.ShowPlatformList(new PlatformType[]{
 				PlatformType.SinaWeibo,
@@ -144,9 +142,7 @@ public class ShareBehaviour : MonoBehaviour
 		content.SetShareContentCustomize(PlatformType.WeChat, CreateLevelContent (PlatformType.WeChat, step, levelName, passed, true));
 		content.SetShareContentCustomize(PlatformType.WeChatMoments, CreateLevelContent(PlatformType.WeChatMoments,step, levelName, passed, true));
 
-		if (Application.systemLanguage == SystemLanguage.Chinese ||
-		    Application.systemLanguage == SystemLanguage.ChineseSimplified ||
-		    Application.systemLanguage == SystemLanguage.ChineseTraditional)
+		if (isChinese)
 		{
 			shareSDK.ShowPlatformList(new PlatformType[]{
 				PlatformType.SinaWeibo,
@@ -195,6 +191,18 @@ public class ShareBehaviour : MonoBehaviour
 	{
 		StopAllCoroutines ();
 		StartCoroutine (_ShareImage (PlatformType.WeChatMoments, step, levelName));
+	}
+
+	/// <summary>
+	/// The device language is Chinese, in any of the forms the platform reports.
+	/// </summary>
+	public static bool isChinese
+	{
+		get {
+			return Application.systemLanguage == SystemLanguage.Chinese ||
+			    Application.systemLanguage == SystemLanguage.ChineseSimplified ||
+			    Application.systemLanguage == SystemLanguage.ChineseTraditional;
+		}
 	}
 
 	static string persistentPath

@@ -13,9 +13,7 @@ public class ShareBoard : MonoBehaviour
 
 	void Start()
 	{
-		var isChinese = Application.systemLanguage == SystemLanguage.Chinese ||
-		    Application.systemLanguage == SystemLanguage.ChineseSimplified ||
-		    Application.systemLanguage == SystemLanguage.ChineseTraditional;
+		var isChinese = ShareBehaviour.isChinese;
 
 		foreach (var b in chineseVersion)
 		{
