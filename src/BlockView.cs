@@ -10,8 +10,8 @@ public class BlockView : MonoBehaviour {
 	public const int BlockSize = 220;
 	Character _character;
 	Image _image;
-	Point2 _size;
-	List<Point2> _targetPositionList = new List<Point2>();
+	VectorInt2 _size;
+	List<VectorInt2> _targetPositionList = new List<VectorInt2>();
     static Color[] _colors = new Color[]{Color.red, Color.green, Color.blue, Color.yellow, Color.cyan, Color.white, Color.grey};
 
     public Character character{ get{ return _character; } }
@@ -60,7 +60,7 @@ public class BlockView : MonoBehaviour {
 		}
 	}
 
-	public Point2 size{ 
+	public VectorInt2 size{ 
 		get{ return _size; }
 		set{ 
 			_size = value;
@@ -69,7 +69,7 @@ public class BlockView : MonoBehaviour {
 		}
 	}
 
-	public Point2 position{ 
+	public VectorInt2 position{ 
         get { return _character.position; }
         private set { 
             var block = transform as RectTransform;
@@ -89,7 +89,7 @@ public class BlockView : MonoBehaviour {
 
     public string id { get { return _character.id; } }
 
-	void PushMovePosition(Point2 position){
+	void PushMovePosition(VectorInt2 position){
 		_targetPositionList.Add (position);
 	}
 

@@ -75,7 +75,7 @@ public class BlockViewTouch : MonoBehaviour, IPointerDownHandler, IPointerUpHand
         if (!isValid) return;
 		Vector2 delta = evt.position - evt.pressPosition;
 		bool move = false;
-		Point2 currentPosition = blockView.position;
+		VectorInt2 currentPosition = blockView.position;
 		Direction dir = Direction.Down;
 		// The drag is split into four 90-degree sectors along the diagonals; exact diagonals go to
 		// Up or Down.

@@ -1,12 +1,12 @@
 using UnityEngine;
 
 public class Character {
-	Point2 _position;
-	Point2 _size;
+	VectorInt2 _position;
+	VectorInt2 _size;
 	MapSave _map;
     string _id;
 
-	public Character(MapSave map, Point2 position, Point2 size, string id){
+	public Character(MapSave map, VectorInt2 position, VectorInt2 size, string id){
 		_map = map;
 		_position = position;
 		_size = size;
@@ -17,11 +17,11 @@ public class Character {
 
     public bool isKing { get { return id == "曹"; } }
 		
-	public Point2 position{ get { return _position; } }
+	public VectorInt2 position{ get { return _position; } }
 
 	public bool Move(Direction dir){
 		bool result = false;
-		Point2 oldPosition = position;
+		VectorInt2 oldPosition = position;
 		if (dir == Direction.Right){
 			result = MoveRight();
 		}else if (dir == Direction.Left){
@@ -57,7 +57,7 @@ public class Character {
 			_map.data [max.x, i] = _map.data [min.x, i];
 			_map.data [min.x, i] = "空";
 		}
-		_position += new Point2 (1, 0);
+		_position += new VectorInt2 (1, 0);
 		return true;
 	}
 
@@ -79,7 +79,7 @@ public class Character {
 			_map.data [min.x - 1, i] = _map.data [max.x - 1, i];
 			_map.data [max.x - 1, i] = "空";
 		}
-		_position += new Point2 (-1, 0);
+		_position += new VectorInt2 (-1, 0);
 		return true;
 	}
 
@@ -102,7 +102,7 @@ public class Character {
 			_map.data [i, max.y] = _map.data [i, min.y];
 			_map.data [i, min.y] = "空";
 		}
-		_position += new Point2 (0, 1);
+		_position += new VectorInt2 (0, 1);
 		return true;
 	}
 
@@ -124,16 +124,16 @@ public class Character {
 			_map.data [i, min.y - 1] = _map.data [i, max.y - 1];
 			_map.data [i, max.y - 1] = "空";
 		}
-		_position += new Point2 (0, -1);
+		_position += new VectorInt2 (0, -1);
 		return true;
 	}
 
 	/// <summary>
 	/// min is the lower-left cell; max is exclusive, so a 2x2 at (1,3) spans x 1-2 and y 3-4.
 	/// </summary>
-	public Point2 min { get { return _position; } }
+	public VectorInt2 min { get { return _position; } }
 
-	public Point2 max { get { return _position + _size; } }
+	public VectorInt2 max { get { return _position + _size; } }
 
-	public Point2 size { get { return _size; } }
+	public VectorInt2 size { get { return _size; } }
 }

@@ -33,7 +33,7 @@ public class CharacterManager {
     /// </summary>
     public static bool isGameOver {
         get {
-            var c = FindByPosition(new Point2(1, 0));
+            var c = FindByPosition(new VectorInt2(1, 0));
             if (c == null)
                 return false;
             if (c.id == "曹")
@@ -68,7 +68,7 @@ public class CharacterManager {
                             throw new System.Exception("超过4个兵！");
                         }
                         createrMap["兵"] = idx + 1;
-						_characters.Add (new Character (save, new Point2 (x, y), new Point2(1,1), "兵"));
+						_characters.Add (new Character (save, new VectorInt2 (x, y), new VectorInt2(1,1), "兵"));
 					} else {
                         // Only the first king cell found creates the 2x2 king; its other cells are
                         // skipped.
@@ -77,9 +77,9 @@ public class CharacterManager {
                                 continue;
                             }
                             createrMap.Add("曹", 1);
-                                _characters.Add(new Character(save, new Point2(x, y), new Point2(2, 2), "曹"));
+                                _characters.Add(new Character(save, new VectorInt2(x, y), new VectorInt2(2, 2), "曹"));
                         } else {
-                            TryCreateGeneral(createrMap, name, new Point2(x, y), save);
+                            TryCreateGeneral(createrMap, name, new VectorInt2(x, y), save);
                         }
 					}
 				}
@@ -89,7 +89,7 @@ public class CharacterManager {
     /// <summary>
     /// A general is built from the first cell where its name appears; its later cells are ignored.
     /// </summary>
-    static void TryCreateGeneral(Dictionary<string, int> createrMap, string id, Point2 position, MapSave save){
+    static void TryCreateGeneral(Dictionary<string, int> createrMap, string id, VectorInt2 position, MapSave save){
         if (createrMap.ContainsKey(id)) {
             return;
         }
@@ -102,10 +102,10 @@ public class CharacterManager {
 	/// <summary>
 	/// Measures along x, then along y from the end column; an L-shaped region would be misread.
 	/// </summary>
-	static Point2 CalSize(string id, Point2 position, MapSave save){
+	static VectorInt2 CalSize(string id, VectorInt2 position, MapSave save){
         var height = save.data.GetLength(0);
         var width = save.data.GetLength(1);
-		Point2 size = new Point2 (1, 1);
+		VectorInt2 size = new VectorInt2 (1, 1);
 		// 向右计算
 		while (position.x < height - 1) {
             if (save.data[position.x + 1, position.y] == id) {
@@ -128,7 +128,7 @@ public class CharacterManager {
 		return size;
 	}
 
-    public static Character FindByPosition(Point2 position) {
+    public static Character FindByPosition(VectorInt2 position) {
         for (int i = 0; i < _characters.Count; i ++) {
             if (_characters[i].position == position) {
                 return _characters[i];

@@ -98,7 +98,7 @@ public static class GameController
 			onStepUpdate (currentStep);
 	}
 
-	public static void AddStep(Point2 from, Direction dir){
+	public static void AddStep(VectorInt2 from, Direction dir){
 		currentSave.record.Add (from, dir);
 		RaiseStepUpdate ();
 	}

@@ -9,7 +9,7 @@ public class GameRecord
 {
 	public class Step
 	{
-		public Point2 from;
+		public VectorInt2 from;
 		public Direction dir;
 	}
 
@@ -21,18 +21,18 @@ public class GameRecord
 	/// The block that moved last now stands at its from plus its direction: starting from there is the
 	/// same block again.
 	/// </summary>
-	public void Add(Point2 from, Direction dir){
+	public void Add(VectorInt2 from, Direction dir){
 		if (steps.Count == 0 || To (steps [steps.Count - 1]) != from)
 			mergedStepCount++;
 		steps.Add (new Step { from = from, dir = dir });
 	}
 
-	static Point2 To(Step step){
+	static VectorInt2 To(Step step){
 		switch (step.dir) {
-		case Direction.Up: return step.from + new Point2 (0, 1);
-		case Direction.Down: return step.from + new Point2 (0, -1);
-		case Direction.Left: return step.from + new Point2 (-1, 0);
-		default: return step.from + new Point2 (1, 0);
+		case Direction.Up: return step.from + new VectorInt2 (0, 1);
+		case Direction.Down: return step.from + new VectorInt2 (0, -1);
+		case Direction.Left: return step.from + new VectorInt2 (-1, 0);
+		default: return step.from + new VectorInt2 (1, 0);
 		}
 	}
 
@@ -47,6 +47,6 @@ public class GameRecord
 		steps.Clear ();
 		mergedStepCount = 0;
 		for (int i = 0; i + 2 < code.Length; i += 3)
-			Add (new Point2 (code [i] - '0', code [i + 1] - '0'), (Direction)(code [i + 2] - '0'));
+			Add (new VectorInt2 (code [i] - '0', code [i + 1] - '0'), (Direction)(code [i + 2] - '0'));
 	}
 }

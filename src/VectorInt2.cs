@@ -1,4 +1,3 @@
-global using Point2 = VectorInt2;
 using UnityEngine;
 
 public struct VectorInt2
