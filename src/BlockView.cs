@@ -94,7 +94,6 @@ public class BlockView : MonoBehaviour {
 	}
 
 	public bool Move(Direction dir){
-		var lastPosition = _character.position;
 		var succ = _character.Move (dir);
 		if (succ)
 			PushMovePosition (_character.position);

@@ -74,7 +74,6 @@ public class BlockViewTouch : MonoBehaviour, IPointerDownHandler, IPointerUpHand
     public void OnEndDrag(PointerEventData evt){
         if (!isValid) return;
 		Vector2 delta = evt.position - evt.pressPosition;
-		bool move = false;
 		VectorInt2 currentPosition = blockView.position;
 		Direction dir = Direction.Down;
 		// The drag is split into four 90-degree sectors along the diagonals; exact diagonals go to

@@ -21,7 +21,6 @@ public class Character {
 
 	public bool Move(Direction dir){
 		bool result = false;
-		VectorInt2 oldPosition = position;
 		if (dir == Direction.Right){
 			result = MoveRight();
 		}else if (dir == Direction.Left){

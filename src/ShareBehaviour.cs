@@ -286,8 +286,7 @@ public class ShareBehaviour : MonoBehaviour
 	string saveScreenshotPath
 	{
 		get {
-			string fileName = "screenshot.png";
-			return fileName;
+			return "screenshot.png";
 		}
 	}
 

@@ -162,8 +162,7 @@ public class UIEffect : BaseMeshEffect, IMaterialModifier
     {
         for (int i = 0; i < vh.currentVertCount; i++)
         {
-            UIVertex uiVertex;
-            uiVertex = new UIVertex();
+            UIVertex uiVertex = new UIVertex();
             vh.PopulateUIVertex(ref uiVertex, i);
             uiVertex.normal = new Vector3(glow, glow, glow);
             vh.SetUIVertex(uiVertex, i);

@@ -44,9 +44,6 @@ public class UIPageRank : MonoBehaviour
 	{
 		CloudSocial.debugOn = true;
 
-		RectTransform trans = transform as RectTransform;
-
-
 		BG.transform.localRotation = Quaternion.Euler (90f,0,0);
 
 		Tween.Make (BG).RotateTo (new Vector3 (0, 0, 0)).Duration (0.5f).Ease (CustomEase.GetEaseFunc ("curve_scale")).Go ();
