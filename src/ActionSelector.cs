@@ -8,13 +8,13 @@ public class ActionSelector : MonoBehaviour {
 
     public Action<ActionSelectOp> onStartSelect;
 
-    public int defauActionltIndex = 0;
+    public int defaultActionIndex = 0;
 
     [SerializeField]
     private ActionWayList _wayList;
     public void SelectDefault()
     {
-        StartCoroutine(_StartSelect(defauActionltIndex));
+        StartCoroutine(_StartSelect(defaultActionIndex));
     }
 
     public void Select(int index)

@@ -29,8 +29,8 @@ public static bool disableFocusedAD = false;
 		iRate.rateUrl = GameController.iOSDownloadUrl;
 		iRate.usesUntilPrompt = 2;
 		// The Game Center button shows once sign-in succeeds.
-		Social.Active.localUser.Authenticate (obj => {
-			if (obj)
+		Social.Active.localUser.Authenticate (authenticated => {
+			if (authenticated)
 				_gameCenterButton.SetActive (true);
 		});
         ADController.ShowBanner();

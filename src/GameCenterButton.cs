@@ -30,9 +30,9 @@ public class GameCenterButton : MonoBehaviour {
         else
         {
             // If sign-in fails, the tap does nothing.
-            Social.Active.localUser.Authenticate(obj =>
+            Social.Active.localUser.Authenticate(authenticated =>
             {
-                if (obj)
+                if (authenticated)
                 {
                     Social.ReportScore(GameController.unlockLevel, _rankID, success =>
                     {

@@ -32,8 +32,8 @@ public class ShareBehaviour : MonoBehaviour
 			return thumbPath;
 		}
 
-		var bytes = Resources.Load<TextAsset> ("share_icon");
-		File.WriteAllBytes (thumbPath, bytes.bytes);
+		var icon = Resources.Load<TextAsset> ("share_icon");
+		File.WriteAllBytes (thumbPath, icon.bytes);
 
 		return thumbPath;
 	}
@@ -221,7 +221,7 @@ public class ShareBehaviour : MonoBehaviour
 		int step,
 		string levelName,
 		bool passed = true, 
-		bool onkey = false)
+		bool oneKey = false)
 	{
 		ShareContent content = new ShareContent ();
 

@@ -76,17 +76,17 @@ public class UIAssemblyCache : MonoBehaviour {
 
         if (_cache.ContainsKey(path))
         {
-            var go = _cache[path];
+            var ui = _cache[path];
 
             // 如果结点在缓存中被销毁的话
             // 自动从缓存中删除
-            if (go == null)
+            if (ui == null)
             {
                 _cache.Remove(path);
                 return null;
             }
             else
-                return go;
+                return ui;
         }
 
         return null;

@@ -32,8 +32,8 @@ public struct VectorInt2
     {
         if (obj is VectorInt2)
         {
-            VectorInt2 center = (VectorInt2)obj;
-            return center.x == x && center.y == y;
+            VectorInt2 other = (VectorInt2)obj;
+            return other.x == x && other.y == y;
         }
 
         return false;

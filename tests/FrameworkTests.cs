@@ -193,7 +193,7 @@ public class FrameworkTests
             w.action = H.So<Rec>(r => r.play = () => log.Add(n));
             w.onStartPlay = H.Ev(log, n + "!");
         }
-        sel.defauActionltIndex = 2;
+        sel.defaultActionIndex = 2;
         sel.Select(0);
         sel.SelectDefault();
         Assert.Equal("a a! c c!", Log);
