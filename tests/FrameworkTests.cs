@@ -36,7 +36,7 @@ public class FrameworkTests
     readonly List<string> log = new List<string>();
     string Log { get { var s = string.Join(" ", log); log.Clear(); return s; } }
 
-    // F1: page modes, Back past replaced and non-pushable pages, a transition instead of show/hide, transition events, page actions
+    // Page modes, Back past replaced and non-pushable pages, a transition instead of show/hide, transition events, page actions
     [Fact]
     public void Pages()
     {
@@ -77,7 +77,7 @@ public class FrameworkTests
         Assert.Empty(Engine.errors);
     }
 
-    // F2: pages and assemblies found through collection and guid cache, loaded by Load and LoadAsync (or not found), shown with delay, held, canceled
+    // Pages and assemblies found through collection and guid cache, loaded by Load and LoadAsync (or not found), shown with delay, held, canceled
     [Fact]
     public void DynamicUI()
     {
@@ -130,7 +130,7 @@ public class FrameworkTests
         Assert.False(pan.gameObject.activeSelf);
     }
 
-    // F3: jump and back run the hooks in order around the load; a hook holds or cancels; the stack follows; back from the first scene stays
+    // Jump and back run the hooks in order around the load; a hook holds or cancels; the stack follows; back from the first scene stays
     [Fact]
     public void SceneJumps()
     {
@@ -179,7 +179,7 @@ public class FrameworkTests
         Assert.Equal("B", SceneJumpManager.current);
     }
 
-    // F4: Select and SelectDefault play a way (action, then onStartPlay); the listener renames, holds or cancels
+    // Select and SelectDefault play a way (action, then onStartPlay); the listener renames, holds or cancels
     [Fact]
     public void Selector()
     {
@@ -211,7 +211,7 @@ public class FrameworkTests
         Assert.Equal("", Log);
     }
 
-    // F5: receivers register (one only at the manager's Awake), fire in order; unregister, clear, double registration, unknown event
+    // Receivers register (one only at the manager's Awake), fire in order; unregister, clear, double registration, unknown event
     [Fact]
     public void GameEvents()
     {
@@ -246,7 +246,7 @@ public class FrameworkTests
         Assert.Equal(new[] { "No event handler for :e" }, Engine.errors);
     }
 
-    // F6: grey/glow keywords on one cached material per base and keywords, glow in the normals, an enabled group drives its effects
+    // Grey/glow keywords on one cached material per base and keywords, glow in the normals, an enabled group drives its effects
     [Fact]
     public void Effects()
     {

@@ -19,7 +19,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G1_Start_loads_the_texts_counts_the_launch_starts_the_services_and_shows_the_menu()
+    public void Start_loads_the_texts_counts_the_launch_starts_the_services_and_shows_the_menu()
     {
         using (var g = new Game(language: SystemLanguage.Unknown))
         {
@@ -38,7 +38,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G2_The_level_list_shows_a_row_a_level_and_opens_an_unlocked_one()
+    public void The_level_list_shows_a_row_a_level_and_opens_an_unlocked_one()
     {
         using (var g = new Game())
         {
@@ -50,7 +50,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G3_A_drag_moves_a_block_into_a_free_cell_and_counts_merged_steps()
+    public void A_drag_moves_a_block_into_a_free_cell_and_counts_merged_steps()
     {
         using (var g = new Game())
         {
@@ -79,7 +79,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G4_Restart_puts_the_board_back_and_the_count_to_zero()
+    public void Restart_puts_the_board_back_and_the_count_to_zero()
     {
         using (var g = new Game())
         {
@@ -90,7 +90,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G5_Driving_the_king_out_passes_the_level_and_keeps_the_result()
+    public void Driving_the_king_out_passes_the_level_and_keeps_the_result()
     {
         using (var g = new Game())
         {
@@ -110,7 +110,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G6_The_tutorial_lets_only_its_next_block_and_direction_move()
+    public void The_tutorial_lets_only_its_next_block_and_direction_move()
     {
         using (var g = new Game())
         {
@@ -123,7 +123,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G7_The_replay_plays_the_kept_moves_and_Back_returns_to_the_game()
+    public void The_replay_plays_the_kept_moves_and_Back_returns_to_the_game()
     {
         using (var g = Won())
         {
@@ -142,7 +142,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G8_The_level_board_asks_for_a_name_lists_by_steps_and_replays_a_row()
+    public void The_level_board_asks_for_a_name_lists_by_steps_and_replays_a_row()
     {
         var boards = Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid() + ".json");
         using (var bob = Won(boards))
@@ -164,7 +164,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G9_The_global_board_posts_the_unlocked_levels_and_adds_the_players_own_row()
+    public void The_global_board_posts_the_unlocked_levels_and_adds_the_players_own_row()
     {
         using (var g = new Game())
         {
@@ -178,7 +178,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G10_Sharing_hands_the_localized_text_and_a_screenshot_to_the_sharing_SDK()
+    public void Sharing_hands_the_localized_text_and_a_screenshot_to_the_sharing_SDK()
     {
         using (var g = Won(language: SystemLanguage.Chinese))
         {
@@ -205,7 +205,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G11_The_sound_button_switches_sound_off_and_on_and_keeps_it()
+    public void The_sound_button_switches_sound_off_and_on_and_keeps_it()
     {
         using (var g = new Game())
         {
@@ -221,7 +221,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G12_Escape_steps_back_a_page_and_quits_on_the_menu()
+    public void Escape_steps_back_a_page_and_quits_on_the_menu()
     {
         using (var g = new Game())
         {
@@ -234,7 +234,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G13_Coming_back_from_pause_shows_an_interstitial_or_the_cross_promotion()
+    public void Coming_back_from_pause_shows_an_interstitial_or_the_cross_promotion()
     {
         using (var g = new Game())
         {
@@ -259,7 +259,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G14_The_Game_Center_button_reports_the_unlocked_levels_and_opens_the_leaderboard()
+    public void The_Game_Center_button_reports_the_unlocked_levels_and_opens_the_leaderboard()
     {
         using (var g = new Game())
         {
@@ -272,7 +272,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G15_Clearing_the_saved_data_removes_progress_and_settings()
+    public void Clearing_the_saved_data_removes_progress_and_settings()
     {
         using (var g = Won())
         {
