@@ -143,7 +143,7 @@ public class Player
         var way = new[] { new Vector2(0, 1), new Vector2(0, -1), new Vector2(-1, 0), new Vector2(1, 0) }[dir];
         var es = EventSystem.current;
         es.PointerDown(from);
-        foreach (var d in new[] { 30f, 110f, 220f }) es.PointerMove(from + way * d);
+        foreach (var d in new[] { 30f, 110f, BlockView.BlockSize }) es.PointerMove(from + way * d);
         es.PointerUp(from + way * BlockView.BlockSize);
     }
 
