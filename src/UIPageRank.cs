@@ -307,14 +307,13 @@ public class UIPageRank : MonoBehaviour
 
 			var req = CloudSocial.RequestExtra(dataItem.id, (replayStr)=>{
 
+				LoadingView.Hide();
+
 				if (replayStr == null)
 				{
-					LoadingView.Hide();
 					Debug.LogError("No extra!");
 					return;
 				}
-
-				LoadingView.Hide();
 
 				// Ignores the result if the page closed meanwhile.
 				if (!gameObject.activeInHierarchy)
