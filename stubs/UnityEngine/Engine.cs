@@ -209,7 +209,7 @@ namespace UnityEngine
             {
                 if (!go.activeInHierarchy) return;
                 if (!mb._awoken) { mb._awoken = true; Send(mb, "Awake"); }
-                if (mb.enabled && go.activeInHierarchy && !mb._enabledSent && !mb._destroyed) { mb._enabledSent = true; Send(mb, "OnEnable"); }
+                if (mb.enabled && go.activeInHierarchy && !mb._destroyed) SendEnabled(mb, true);
             }
             foreach (var t in go.transform._children.ToArray())
                 if (t.gameObject._activeSelf && go.activeInHierarchy) Activate(t.gameObject);
@@ -220,9 +220,17 @@ namespace UnityEngine
             foreach (var mb in go._components.OfType<MonoBehaviour>().ToArray())
             {
                 StopCoroutines(mb);
-                if (mb._enabledSent) { mb._enabledSent = false; Send(mb, "OnDisable"); }
+                SendEnabled(mb, false);
             }
             foreach (var t in go.transform._children.ToArray()) if (t.gameObject._activeSelf) Deactivate(t.gameObject);
+        }
+
+        /// <summary>OnEnable or OnDisable, when the behaviour last heard the other one.</summary>
+        static void SendEnabled(MonoBehaviour mb, bool enabled)
+        {
+            if (mb._enabledSent == enabled) return;
+            mb._enabledSent = enabled;
+            Send(mb, enabled ? "OnEnable" : "OnDisable");
         }
 
         internal static void Added(Component c)
@@ -232,15 +240,14 @@ namespace UnityEngine
             if (mb == null || !Live(go) || !go.activeInHierarchy) return;
             mb._awoken = true;
             Send(mb, "Awake");
-            if (mb.enabled && go.activeInHierarchy && !mb._enabledSent) { mb._enabledSent = true; Send(mb, "OnEnable"); }
+            if (mb.enabled && go.activeInHierarchy) SendEnabled(mb, true);
         }
 
         internal static void EnabledChanged(Behaviour b)
         {
             var mb = b as MonoBehaviour;
             if (mb == null || !mb._awoken || !Live(b.gameObject) || !b.gameObject.activeInHierarchy) return;
-            if (mb.enabled && !mb._enabledSent) { mb._enabledSent = true; Send(mb, "OnEnable"); }
-            else if (!mb.enabled && mb._enabledSent) { mb._enabledSent = false; Send(mb, "OnDisable"); }
+            SendEnabled(mb, mb.enabled);
         }
 
         internal static void Reparent(Transform t, Transform parent)
@@ -280,7 +287,7 @@ namespace UnityEngine
                 if (mb != null)
                 {
                     StopCoroutines(mb);
-                    if (mb._enabledSent) { mb._enabledSent = false; Send(mb, "OnDisable"); }
+                    SendEnabled(mb, false);
                     if (mb._awoken) Send(mb, "OnDestroy");
                 }
                 c._go._components.Remove(c);
