@@ -18,16 +18,14 @@ public static class H
     public static void Run(float s) { for (int i = 0; i < s * 10 - 0.5f; i++) Engine.Frame(0.1f); }
     public static T So<T>(Action<T> set = null) where T : ScriptableObject { var x = ScriptableObject.CreateInstance<T>(); set?.Invoke(x); return x; }
     public static UnityEvent Ev(List<string> log, string s) { var e = new UnityEvent(); e.AddListener(() => log.Add(s)); return e; }
-    public static UIPage Page(string name, Transform p) { return M.Panel(name, p).gameObject.AddComponent<UIPage>(); }
     public static UIScene Scene(string first, params string[] pages)
     {
         var rt = M.Node("UI", null, Vector2.zero, Vector2.zero, true);
         var s = rt.gameObject.AddComponent<UIScene>();
         s.defaultUIPage = first;
-        foreach (var p in pages) Page(p, rt);
+        foreach (var p in pages) M.Page(p, rt);
         return s;
     }
-    public static ObjectLightRef Ref(string guid) { return M.Set(new ObjectLightRef(), "_guid", guid); }
     public static bool On(UIScene s, string page) { return s.FindUIByName(page).gameObject.activeSelf; }
 }
 
@@ -83,7 +81,7 @@ public class FrameworkTests
     {
         Engine.Reset();
         Engine.Asset("guidCache", () => H.So<AssetGuidCache>(g => { g.Add("g1", "P/D1.prefab"); g.Add("g2", "P/D2.prefab"); g.Add("g3", "P/D3.prefab"); }));
-        foreach (var n in new[] { "D1", "D2" }) Engine.Asset("P/" + n, () => H.Page(n, null));
+        foreach (var n in new[] { "D1", "D2" }) Engine.Asset("P/" + n, () => M.Page(n, null));
         Engine.Asset("Pan", () => M.Panel("Pan", null).gameObject.AddComponent<UIAssembly>());
         UIAssemblyCache.loader = p => UnityEngine.Object.Instantiate(Resources.Load<UIAssembly>(Path.ChangeExtension(p, null)));
         UIAssemblyCache.loaderAsync = (p, done) => Engine.Later(() => done(UIAssemblyCache.loader(p)));
@@ -91,19 +89,19 @@ public class FrameworkTests
         Engine.Build(() =>
         {
             s = H.Scene("A", "A");
-            M.Set(s, "_dynamicLoadPages", new[] { H.So<DynamicUIPageCollection>(c => M.Set(c, "_uiPages", new[] { H.Ref("g1") })) });
+            M.Set(s, "_dynamicLoadPages", new[] { H.So<DynamicUIPageCollection>(c => M.Set(c, "_uiPages", new[] { M.Ref("g1") })) });
         });
         Assert.Contains("Can not find dynamic Page", Assert.Throws<Exception>(() => s.ToPage("D2")).Message);
         s.ToPage("D1");
         Assert.True(H.On(s, "D1"));
-        H.So<UIAssemblyLoadAction>(a => { a.uiassembly = H.Ref("g2"); a.onCompleteAction = H.So<UIPageShowAction>(b => b.toPageName = "D2"); }).Play(null);
+        H.So<UIAssemblyLoadAction>(a => { a.uiassembly = M.Ref("g2"); a.onCompleteAction = H.So<UIPageShowAction>(b => b.toPageName = "D2"); }).Play(null);
         Assert.Equal("D1", s.currentPageID);
         Engine.Frame(0.1f);
         Assert.Equal("D2", s.currentPageID);
-        H.So<UIAssemblyLoadAction>(a => { a.uiassembly = H.Ref("g2"); a.onCompleteAction = H.So<UIPageShowAction>(b => b.toPageName = "D1"); }).Play(null);
+        H.So<UIAssemblyLoadAction>(a => { a.uiassembly = M.Ref("g2"); a.onCompleteAction = H.So<UIPageShowAction>(b => b.toPageName = "D1"); }).Play(null);
         Assert.Equal("D1", s.currentPageID);
         UIAssemblyCache.loaderAsync = (p, done) => Engine.Later(() => done(null));
-        H.So<UIAssemblyLoadAction>(a => { a.uiassembly = H.Ref("g3"); a.onCompleteAction = H.So<UIPageShowAction>(b => b.toPageName = "D2"); }).Play(null);
+        H.So<UIAssemblyLoadAction>(a => { a.uiassembly = M.Ref("g3"); a.onCompleteAction = H.So<UIPageShowAction>(b => b.toPageName = "D2"); }).Play(null);
         Engine.Frame(0.1f);
         Assert.Equal("D2", s.currentPageID);
         H.So<UIAssemblyShowAction>(a => a.name = "Pan").Play(null);
